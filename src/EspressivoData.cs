@@ -16,7 +16,7 @@ namespace EspressivoMaster.Model
 		/// that field fails and removed the next time it passes, so HasErrors stays true while any
 		/// field is out of range.
 		/// </summary>
-		private readonly Dictionary<string, string> _errors = new Dictionary<string, string>();
+		private Dictionary<string, string> _errors = new Dictionary<string, string>();
 		private bool _isCouplingCorrect;
 
 		/// <summary>
@@ -71,9 +71,14 @@ namespace EspressivoMaster.Model
 
 		public Object Clone()
 		{
-			// Shallow copy. The clone shares the _errors dictionary and the _isCorrect list with
-			// this row, and it keeps the same event subscribers.
-			return this.MemberwiseClone();
+			// The clone gets its own copies of the _errors dictionary and the _isCorrect list, and
+			// no event subscribers.
+			DynamicCouplerDataGrid dgC = (DynamicCouplerDataGrid)this.MemberwiseClone();
+			dgC._errors = new Dictionary<string, string>(_errors);
+			dgC._isCorrect = new List<bool>(_isCorrect);
+			dgC.PropertyChanged = null;
+			dgC.CoupleCorrectChanged = null;
+			return dgC;
 		}
 		public bool HasErrors
 		{
@@ -237,7 +242,7 @@ namespace EspressivoMaster.Model
 							{
 								if (!HasErrors)
 								{
-									OnPropertyChanged("GdgCoupleCpy Correct");
+									OnPropertyChanged("dgCoupleCpy Correct");
 								}
 							}
 							return null;
@@ -443,10 +448,10 @@ namespace EspressivoMaster.Model
 		/// <returns>copy of this object</returns>
 		public DynamicCouplerDataGrid copy()
 		{
-			// The clone shares _errors, _isCorrect and the event subscribers with the original.
+			// The clone has its own _errors and _isCorrect and no event subscribers.
 			// Each value assigned below is already equal in the clone, so none of these setters
 			// raises PropertyChanged.
-			DynamicCouplerDataGrid dgC = (DynamicCouplerDataGrid)this.MemberwiseClone();
+			DynamicCouplerDataGrid dgC = (DynamicCouplerDataGrid)this.Clone();
 			dgC.dgChecked = this.dgChecked;
 			dgC.dgComment = this.dgComment;
 			dgC.dgCoupleSrc = this.dgCoupleSrc;

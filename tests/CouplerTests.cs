@@ -116,6 +116,18 @@ namespace EspressivoData.Tests
 
 			copy.dgCoupleSrc = "9";
 			Assert.Equal("3", row.dgCoupleSrc);
+
+			var names = Notices(row);
+			foreach (var other in new[] { row.copy(), (DynamicCouplerDataGrid)row.Clone() })
+			{
+				other.dgCoupleSrc = "99";
+				Assert.NotNull(other["dgCoupleSrc"]);
+				other.checkCorrect(0, false);
+			}
+			Assert.False(row.HasErrors);
+			row.checkCorrect(1, true);
+			Assert.True(row.IsCouplingCorrect);
+			Assert.Equal(new[] { "IsCouplingCorrect", "checkCorrect" }, names);
 		}
 
 		[Fact]
