@@ -692,19 +692,18 @@ namespace EspressivoMaster.Model
 				// index is past the end and CurrentIp falls back to 0.
 				if (IpListSelected > 0)
 				{
-					int akt = IpListSelected;
-					IpNameList.RemoveAt(akt);
-					IpAddressList.RemoveAt(akt);
+					IpNameList.RemoveAt(IpListSelected);
+					IpAddressList.RemoveAt(IpListSelected);
 					OnPropertyChanged("IpListSelected");
 				}
 			}
 			catch (Exception) { }
 		}
 
-		private void OnPropertyChanged(string pipeNo)
+		private void OnPropertyChanged(string property)
 		{
 			if (this.PropertyChanged != null)
-				this.PropertyChanged(this, new PropertyChangedEventArgs(pipeNo));
+				this.PropertyChanged(this, new PropertyChangedEventArgs(property));
 		}
 	}
 
