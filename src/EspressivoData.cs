@@ -115,7 +115,7 @@ namespace EspressivoMaster.Model
 				// Besides returning the message, each case updates _errors and may raise
 				// PropertyChanged under names that are not real properties ("Error removed", "...
 				// Correct"). Listeners keyed on those names depend on the exact strings.
-				int dummy = 0;
+				int number = 0;
 				string error = "";
 				switch (propertyName)
 				{
@@ -123,7 +123,7 @@ namespace EspressivoMaster.Model
 						error = "dgCoupleCtrl error";
 						try
 						{
-							dummy = Int32.Parse(_coupleCtrl);
+							number = Int32.Parse(_coupleCtrl);
 						}
 						catch
 						{
@@ -133,7 +133,7 @@ namespace EspressivoMaster.Model
 							return error;
 						}
 						// Control accepts -127..127 inclusive.
-						if (dummy < -127 || dummy > 127)
+						if (number < -127 || number > 127)
 						{
 							if (!_errors.ContainsKey("dgCoupleCtrl")) _errors.Add("dgCoupleCtrl", error);
 							return error;
@@ -160,7 +160,7 @@ namespace EspressivoMaster.Model
 						error = "dgCoupleSrc error";
 						try
 						{
-							dummy = Int32.Parse(_coupleSrc);
+							number = Int32.Parse(_coupleSrc);
 						}
 						catch
 						{
@@ -168,7 +168,7 @@ namespace EspressivoMaster.Model
 							return error;
 						}
 						// Source channel accepts 1..16. Destination below also accepts 0.
-						if (dummy < 1 || dummy > 16)
+						if (number < 1 || number > 16)
 						{
 							if (!_errors.ContainsKey("dgCoupleSrc")) _errors.Add("dgCoupleSrc", error);
 							return error;
@@ -193,14 +193,14 @@ namespace EspressivoMaster.Model
 						error = "dgCoupleDst error";
 						try
 						{
-							dummy = Int32.Parse(_coupleDst);
+							number = Int32.Parse(_coupleDst);
 						}
 						catch
 						{
 							if (!_errors.ContainsKey("dgCoupleDst")) _errors.Add("dgCoupleDst", error);
 							return error;
 						}
-						if (dummy < 0 || dummy > 16)
+						if (number < 0 || number > 16)
 						{
 							if (!_errors.ContainsKey("dgCoupleDst")) _errors.Add("dgCoupleDst", error);
 							return error;
@@ -252,14 +252,14 @@ namespace EspressivoMaster.Model
 						error = "Der Receive-Kanal muss zwischen 1-16 liegen!";
 						try
 						{
-							dummy = Int32.Parse(_coupleThres);
+							number = Int32.Parse(_coupleThres);
 						}
 						catch
 						{
 							if (!_errors.ContainsKey("dgCoupleThres")) _errors.Add("dgCoupleThres", error);
 							return error;
 						}
-						if (dummy < 0 || dummy > 127)
+						if (number < 0 || number > 127)
 						{
 							if (!_errors.ContainsKey("dgCoupleThres")) _errors.Add("dgCoupleThres", error);
 							return error;
@@ -284,14 +284,14 @@ namespace EspressivoMaster.Model
 						error = "dgCoupleTrans error";
 						try
 						{
-							dummy = Int32.Parse(_coupleTrans);
+							number = Int32.Parse(_coupleTrans);
 						}
 						catch
 						{
 							if (!_errors.ContainsKey("dgCoupleTrans")) _errors.Add("dgCoupleTrans", error);
 							return error;
 						}
-						if (dummy < -127 || dummy > 127)
+						if (number < -127 || number > 127)
 						{
 							if (!_errors.ContainsKey("dgCoupleTrans")) _errors.Add("dgCoupleTrans", error);
 							return error;
@@ -316,7 +316,7 @@ namespace EspressivoMaster.Model
 						error = "dgCoupleVelocity error";
 						try
 						{
-							dummy = Int32.Parse(_coupleVel);
+							number = Int32.Parse(_coupleVel);
 						}
 						catch
 						{
@@ -325,7 +325,7 @@ namespace EspressivoMaster.Model
 						}
 						// Velocity accepts 0..128, and the default of 128 is the top of that
 						// range.
-						if (dummy < 0 || dummy > 128)
+						if (number < 0 || number > 128)
 						{
 							if (!_errors.ContainsKey("dgCoupleVelocity")) _errors.Add("dgCoupleVelocity", error);
 							return error;
@@ -351,7 +351,7 @@ namespace EspressivoMaster.Model
 						try
 						{
 							// A null comment throws here and is reported as an error.
-							dummy = _comment.Length;
+							number = _comment.Length;
 						}
 						catch
 						{
@@ -359,7 +359,7 @@ namespace EspressivoMaster.Model
 							return error;
 						}
 						// Accepted lengths are 0..18 characters.
-						if (dummy < 0 || dummy > 18)
+						if (number < 0 || number > 18)
 						{
 							if (!_errors.ContainsKey("dgComment")) _errors.Add("dgComment", error);
 							return error;
